@@ -458,6 +458,8 @@ public class CameraManager : MonoBehaviour
          * 4 = Far - Non Controllable
          */
 
+        CameraAngle = AngleID;
+
         //Fix any incorrect camera angles
         if (CameraAngle < 0 || CameraAngle >= 5)
             CameraAngle = 0;

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SirenHandler : MonoBehaviour
+{
+    public GameObject SirenLights;
+
+    public void SetSirenState(bool Active)
+    {
+        SirenLights.SetActive(Active);
+    }
+}
