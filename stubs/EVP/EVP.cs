@@ -15,8 +15,8 @@ namespace EVP
         public float maxDriveForce = 10000f;
         public float maxSpeedForward = 27f;
 
-        /// <summary>Turning rate in degrees per second for each m/s of speed at full steering.</summary>
-        public float steerRate = 2f;
+        // Turning rate in degrees per second for each m/s of speed at full steering.
+        const float SteerRate = 2f;
 
         Rigidbody body;
 
@@ -42,7 +42,7 @@ namespace EVP
             }
             newSpeed = MoveTowards(newSpeed, 0f, (brakeInput + handbrakeInput) * step);
 
-            transform.rotation = transform.rotation * Quaternion.Euler(0f, steerInput * newSpeed * steerRate * Time.deltaTime, 0f);
+            transform.rotation = transform.rotation * Quaternion.Euler(0f, steerInput * newSpeed * SteerRate * Time.deltaTime, 0f);
             body.velocity = transform.forward * newSpeed;
             transform.position = transform.position + body.velocity * Time.deltaTime;
         }
