@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using EVP;
 using UnityEngine;
 
@@ -37,9 +38,10 @@ public class Scene
         return Label;
     }
 
-    static AudioSource Sound(GameObject Object)
+    // Each sound on its own object, named for what it is.
+    static AudioSource Sound(string Name, Transform Parent)
     {
-        return Object.AddComponent<AudioSource>();
+        return Make(Name, Parent).AddComponent<AudioSource>();
     }
 
     public static Scene Build()
@@ -66,7 +68,7 @@ public class Scene
         Root("SaveDataManager", Managers).AddComponent<SaveDataManager>();
 
         GameObject Sounds = Root("SoundManager", Managers);
-        Sounds.AddComponent<SoundManager>().Sounds = new[] { Sound(Sounds), Sound(Sounds), Sound(Sounds), Sound(Sounds) };
+        Sounds.AddComponent<SoundManager>().Sounds = System.Enum.GetNames(typeof(SoundManager.SoundList)).Select(Name => Sound(Name, Sounds.transform)).ToArray();
 
         GameObject Fuel = Root("FuelManager", Managers);
         UIWidget FuelBar = Make("FuelBar", Fuel.transform).AddComponent<UIWidget>();
@@ -144,9 +146,9 @@ public class Scene
         VehicleAudio Audio = Container.AddComponent<VehicleAudio>();
         if (HasSirens)
         {
-            Audio.StingerSiren = Sound(Container);
-            Audio.WailSiren = Sound(Container);
-            Audio.YelpSiren = Sound(Container);
+            Audio.StingerSiren = Sound("StingerSiren", Container.transform);
+            Audio.WailSiren = Sound("WailSiren", Container.transform);
+            Audio.YelpSiren = Sound("YelpSiren", Container.transform);
         }
         Container.AddComponent<VehicleTireEffects>();
         Container.AddComponent<WaterCollisionHandler>();
@@ -167,9 +169,9 @@ public class Scene
             new Wheel { wheelCollider = Make("WheelLeft", Trailer.transform).AddComponent<WheelCollider>() },
             new Wheel { wheelCollider = Make("WheelRight", Trailer.transform).AddComponent<WheelCollider>() }
         };
-        TrailerControl.HydraulicSound = Sound(Trailer);
-        TrailerControl.TrailerSnapSound = Sound(Trailer);
-        TrailerControl.TrailerRepairSound = Sound(Trailer);
+        TrailerControl.HydraulicSound = Sound("HydraulicSound", Trailer.transform);
+        TrailerControl.TrailerSnapSound = Sound("TrailerSnapSound", Trailer.transform);
+        TrailerControl.TrailerRepairSound = Sound("TrailerRepairSound", Trailer.transform);
         TrailerControl.SpecialParts.Add(Make("Loader", Trailer.transform).transform);
         for (int Group = 0; Group < 2; Group++)
         {

@@ -21,8 +21,8 @@ public class GoogleAnalytics : MonoBehaviour
 }
 
 /// <summary>
-/// Billing plug-in: the store's items with their prices, which the scene fills. It has no way to
-/// make a purchase, so the player is always unpaid.
+/// Billing plug-in: the store's items with their prices, which the scene fills and which it hands
+/// on to the price labels at its start. It has no way to make a purchase, so the player is always unpaid.
 /// </summary>
 public class IAB_Manager : MonoBehaviour
 {
@@ -38,6 +38,15 @@ public class IAB_Manager : MonoBehaviour
     void Awake()
     {
         Instance = Instance == null ? this : Instance;
+    }
+
+    // As a store does once it knows the prices.
+    void Start()
+    {
+        foreach (IAB_PriceHandler Handler in FindObjectsOfType<IAB_PriceHandler>())
+        {
+            Handler.UpdateIABPrices();
+        }
     }
 }
 

@@ -383,11 +383,10 @@ public class JobTests
     }
 
     [Fact]
-    public void Prices_ShowItemOneThenItemZeroInBoldYellow()
+    public void Prices_TheStoreFillsTheLabelWithItemOneThenItemZeroInBoldYellow()
     {
-        Host Host = Fresh();
+        Fresh();
         IAB_PriceHandler Handler = UnityEngine.Object.FindObjectsOfType<IAB_PriceHandler>()[0];
-        Host.Run("IAB_PriceHandler.UpdateIABPrices");
         Assert.Equal("[s]$4.99[/s] [b][FFFF00]$2.99", Handler.SelfUILabel.text);
     }
 

@@ -249,16 +249,15 @@ public class RuleTests
     [Fact]
     public void PremiumAndPrices_PremiumBuildHidesOnEnableAndOnePriceKeepsTheLabel()
     {
-        Host Host = Fresh();
+        Host Host = Host.Load();
+        IAB_Manager.Instance.ItemList.RemoveAt(1);
+        Host.Frames(1);
+        Assert.Equal("Buy", UnityEngine.Object.FindObjectsOfType<IAB_PriceHandler>()[0].SelfUILabel.text);
+
         GameObject Button = UnityEngine.Object.FindObjectsOfType<HideIfPremium>()[0].gameObject;
         GameManager.Instance.IsPremiumBuild = true;
         Button.SetActive(false);
         Button.SetActive(true);
         Assert.False(Button.activeSelf);
-
-        IAB_PriceHandler Handler = UnityEngine.Object.FindObjectsOfType<IAB_PriceHandler>()[0];
-        IAB_Manager.Instance.ItemList.RemoveAt(1);
-        Host.Run("IAB_PriceHandler.UpdateIABPrices");
-        Assert.Equal("Buy", Handler.SelfUILabel.text);
     }
 }
