@@ -1,4 +1,4 @@
-// Stand-ins for outside types that src/AmplifyColor/VehicleManager.cs and CameraManager.cs name
+// Stand-ins for outside types that src/VehicleManager.cs and CameraManager.cs name
 // but never call: the mobile ad service (GoogleMobileAds.Api), the MIConvexHull triangulation cell
 // and the Enviro sky package.
 using System;
