@@ -756,20 +756,19 @@ public class VehicleManager : MonoBehaviour
 
             if (lastID >= 0)
             {
-                // ActiveVehicleId already holds the new id here, so this is the newly selected
-                // vehicle, and Vehicles[lastID] below is the one being left. The old one is hidden
-                // and its pose is used as the spawn point for the new one.
-                VehicleData OldVehicle = GetActiveVehicle();
+                // ActiveVehicleId already holds the new id here. The old vehicle is hidden and its
+                // pose is used as the spawn point for the new one.
+                VehicleData NewVehicle = GetActiveVehicle();
 
                 // Hide old
-                VehicleData NewVehicle = Vehicles[lastID];
-                NewVehicle.Container.SetActive(false);
-                NewVehicle.TrailerContainer.SetActive(false);
+                VehicleData OldVehicle = Vehicles[lastID];
+                OldVehicle.Container.SetActive(false);
+                OldVehicle.TrailerContainer.SetActive(false);
 
                 // Place new Vehicle at old position
                 if (ChangePos)
                 {
-                    SpawnVehicle(OldVehicle, NewVehicle.Container.transform.position, NewVehicle.Container.transform.rotation);
+                    SpawnVehicle(NewVehicle, OldVehicle.Container.transform.position, OldVehicle.Container.transform.rotation);
                 }
             }
 
@@ -1082,10 +1081,10 @@ public class VehicleManager : MonoBehaviour
 
             SoftJointLimit AngularXLimitLow = new SoftJointLimit() { limit = -80f };
             SoftJointLimit AngularXLimitHigh = new SoftJointLimit() { limit = 80f };
-            SoftJointLimit Angular4Limit = new SoftJointLimit() { limit = 15f };
+            SoftJointLimit AngularYLimit = new SoftJointLimit() { limit = 15f };
             Joint.lowAngularXLimit = AngularXLimitLow;
             Joint.highAngularXLimit = AngularXLimitHigh;
-            Joint.angularYLimit = Angular4Limit;
+            Joint.angularYLimit = AngularYLimit;
 
             switch (Instance.ActiveVehicleId)
             {
