@@ -168,9 +168,7 @@ public class CameraManager : MonoBehaviour
 
     private void FixedUpdate()
     {
-        CameraMode CurCameraMode = CurrentCameraMode;
-
-        switch (CurCameraMode)
+        switch (CurrentCameraMode)
         {
             case CameraMode.Ingame:
 
@@ -319,8 +317,7 @@ public class CameraManager : MonoBehaviour
         angle = Mathf.LerpAngle(angle, LastTargetAngle, 3 * Time.unscaledDeltaTime);
 
         //Set the correct position for the camera
-        Quaternion currentRotation;
-        currentRotation = Quaternion.Euler(0, angle, 0);
+        Quaternion currentRotation = Quaternion.Euler(0, angle, 0);
 
         //Get the distance to put the camera at
         float distance = 20f;

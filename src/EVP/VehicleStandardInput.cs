@@ -72,7 +72,7 @@ namespace EVP
                         // Clamp01 of the negative throttle yields 0.
                         if (target.speed >= 10f)
                         {
-                            target.handbrakeInput = Mathf.Abs(throttle); ;
+                            target.handbrakeInput = Mathf.Abs(throttle);
                             target.brakeInput = 0f;
                             throttle = Mathf.Clamp01(throttle);
                         }
